@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Adventure {
+    internal interface ISheet<I,F> {
+        void Add(I ndx, F info);
+        IEnumerable<I> Keys { get; }
+        IEnumerable<F> Data(I ndx);
+    }
+}

@@ -1,0 +1,5 @@
+namespace Drama { 
+    internal interface ICondition : IMeta {
+        bool Match(object t);
+    }
+}

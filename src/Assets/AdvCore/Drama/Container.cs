@@ -1,0 +1,5 @@
+namespace Drama {
+    internal interface IContained : IMeta {
+        IContainer Where { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Drama {
+    internal interface INode : IMeta { 
+        IMeta root { get; }
+        IActor agent { get; }
+        bool Known { get; set; }
+    }
+}

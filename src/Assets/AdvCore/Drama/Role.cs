@@ -1,0 +1,7 @@
+namespace Drama { 
+    internal interface IRole : IMeta {
+        INode node { get; }
+
+        INode NewNode();
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using Engine;
+
+public class ButtonStyle {
+ 
+  public Transform S;
+  public Transform B;
+  
+  public ButtonStyle() {}
+}

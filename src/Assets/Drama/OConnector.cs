@@ -1,0 +1,5 @@
+namespace Drama {
+  class OConnector : Connector<object, object> {
+    public OConnector(Connector<object, object>.Exits e = null) : base(e) { }
+  }
+}

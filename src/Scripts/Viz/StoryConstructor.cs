@@ -1,0 +1,9 @@
+using Engine;
+using Drama;
+
+namespace Adventure
+{
+    internal class StoryConstructor : Element
+    {
+    }
+}
