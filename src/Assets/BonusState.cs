@@ -59,6 +59,19 @@ namespace Game {
         Main.GlobalReset();
     }
     
+    // the person gives up to n samples not given yet: what was collected, or null when nothing was new
+    string Sample(int n) {
+      var left = new List<string>();
+      foreach (var s in "fingerprint,footprint,cigarette butts,button,face,signature,handwriting,typewriter,address".MakeFlags(','))
+        if (!who.samples.Contains(s))
+          left.Add(s);
+      var got = Rand.RndCount(left, n);
+      if (got.Count == 0)
+        return null;
+      who.samples.UnionWith(got);
+      return "Collected " + who.name + "'s samples: " + got.ToListing(", ", " and ") + ".";
+    }
+
     void Arrest(Actor a, bool major) {
       string msg = null;
       bool pick = EvidenceFactory.MurderWeapon.Known && !Adventure.Arrest;

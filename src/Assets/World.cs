@@ -60,9 +60,16 @@ namespace Game {
     public static DateTime time { get { return Player.time; } }
 
     public static void Init() {
+      Global.InitWorld();
       Factories.Init();
       CluesFactory.Init();
       InitWorld();
+    }
+
+    // reveals an unknown fact about who (anybody when null) that carries one of the bits: the report of it, or null
+    public static string Investigate(Actor who, string bits) {
+      var f = Investigate(true, bits, who == null ? null : who.ToUniqueName(), bits);
+      return f == null ? null : Investigation.report;
     }
 
     public static IFact Investigate(bool rwr, string bits,

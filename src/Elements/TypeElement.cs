@@ -172,7 +172,7 @@ namespace Drama
                         if (flag != '*')
                             kkk.Add(k);
                     }
-                SetDetailList("kinds", kkk);
+                this.SetDetailList("kinds", kkk);
             }
             return this;
         }
@@ -182,7 +182,7 @@ namespace Drama
         {
             if (flag == '-')
                 // union add
-                UnionDetail("kinds", kinds);
+                this.UnionDetail("kinds", kinds);
             else
                 // single add
                 foreach (var k in kinds.Split(new char[] { ',' }))
@@ -200,7 +200,7 @@ namespace Drama
             if (kind == type)
                 return true;
 
-            return IsDetail("kinds", kind);
+            return this.IsDetail("kinds", kind);
         }
 
         public bool IsAnyKind(string kinds, char sep = ',')
@@ -220,14 +220,14 @@ namespace Drama
         {
             var lst1 = new StringList(vals, ',').list;
             foreach (var kk in lst1)
-                if (IsDetail(det, kk))
+                if (this.IsDetail(det, kk))
                     return true;
             return false;
         }
 
         public TypeElement Abstract()
         {
-            SetDetailBool("abstract", true, '*');
+            this.SetDetailBool("abstract", true, '*');
             return this;
         }
 
@@ -265,7 +265,7 @@ namespace Drama
         public static typ NewType<typ, typ2>(Dictionary<string, typ2> types, string type, string kindlist = null) where typ2 : TypeElement where typ : TypeElement
         {
             typ n;
-            var kinds = new StringList(kindlist).list;
+            var kinds = new StringList(kindlist, ',').list;
             if (kinds.Count == 0)
                 n = (typ)Activator.CreateInstance(typeof(typ));
             else

@@ -7,7 +7,7 @@ namespace Engine
 {
     static class Unity
     {
-        public static IEnumerable<O> TE<T, O>(IEnumerable<T> cc) where O : class
+        public static IEnumerable<O> TE<T, O>(this IEnumerable<T> cc) where O : class
         {
             var dd = new List<O>();
             foreach (var c in cc)
@@ -69,6 +69,16 @@ namespace Engine
             return l;
         }
 
+        public static obj Rnd<obj>(this List<obj> l)
+        {
+            return Rand.Rnd(l);
+        }
+
+        public static obj RndSafe<obj>(this List<obj> l) where obj : class
+        {
+            return Rand.RndSafe(l);
+        }
+
         public static List<obj> SetAdd<obj>(this List<obj> l, IEnumerable<obj> ol)
         {
             if (ol != null)
@@ -85,6 +95,26 @@ namespace Engine
         public static List<string> MakeFlags(this string str, char sep = ',')
         {
             return Paragraph.MakeFlags(str, sep);
+        }
+
+        public static string LeftOf(this string str, char sep)
+        {
+            return Sentence.LeftOf(str, sep);
+        }
+
+        public static string Parse(this string str)
+        {
+            return Sentence.Parse(str);
+        }
+
+        public static string SurroundWith(this string str, string with)
+        {
+            return with + str + with;
+        }
+
+        public static PermanentElement ElementFromId(this string id)
+        {
+            return Element.ElementFromId(id);
         }
 
         public static string Capitalize(this string str)

@@ -4,15 +4,11 @@ using System.Linq;
 
 using Engine;
 using Drama;
-using Drama.Tree;
-using Drama.Demand;
 using Adventure;
 
 
 using UnityEngine;
-using UnityEngine.Audio;
 
-using GameExtensions;
 
 namespace Game {
     internal static class Adventure {

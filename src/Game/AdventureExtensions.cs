@@ -1,5 +1,4 @@
 using Drama;
-using Drama.Demand;
 using Engine;
 using System;
 using System.Collections.Generic;

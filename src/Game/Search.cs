@@ -286,6 +286,7 @@ namespace Game
             {
                 Time(Engine.Rand.Rnd(10,15));
                 Adventure.Goto(r);
+                if (Engine.Rand.Chance(4)) Adventure.encounterstate.Select();
             }
         }
     }

@@ -1,3 +1,5 @@
+using Engine;
+
 namespace Drama
 {
     class Person : Role
@@ -50,11 +52,11 @@ namespace Drama
         {
             get
             {
-                return DetailAs<Person>("married");
+                return this.DetailAs<Person>("married");
             }
             set
             {
-                SetDetailID("married", value);
+                this.SetDetailID("married", value);
             }
         }
         public override string ToString(string op, char mode = Nom)
@@ -125,7 +127,7 @@ namespace Drama
         }
         public void Obtain(string identification)
         {
-            SetDetailBool(identification, true);
+            this.SetDetailBool(identification, true);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Engine;
 
 namespace Drama
 {
@@ -42,7 +43,7 @@ namespace Drama
             name = n;
             desc = d;
         }
-        public IEnumerable<Role> history => History<Role>().Cast<Role>();
+        public IEnumerable<Role> history => this.History<Role>().Cast<Role>();
         public new Role past => base.past as Role;
         public new Role root => base.root as Role;
         public INode node => rootnode ?? root.rootnode;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Drama;
-using play;
 using Adventure;
 using UnityEngine;
 using Engine;

@@ -47,9 +47,9 @@ namespace Adventure
             return null;
         }
 
-        public Actor FindActor(string uname)
+        public Game.Actor FindActor(string uname)
         {
-            return FindNode(uname) as Actor;
+            return FindNode(uname) as Game.Actor;
         }
 
         #endregion

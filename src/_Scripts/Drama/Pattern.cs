@@ -18,7 +18,7 @@ internal class Pattern<T,C> {
 	public string Print(IServer<T,C> server) { 
     string res = pattern[0];
     for (var n=0;n<fields.Count;n++) {
-      res += server.Select(fields[n], null);
+      res += server.Select(fields[n], null).ToListing();
       res += pattern[n+1];
     }
 	  return res;

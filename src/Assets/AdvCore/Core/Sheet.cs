@@ -6,4 +6,7 @@ namespace Adventure {
         IEnumerable<I> Keys { get; }
         IEnumerable<F> Data(I ndx);
     }
+
+    internal interface IFactSheet : ISheet<string, Drama.IFact> {
+    }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using Adventure;
 using UnityEngine;
 using Engine;
-using Flow;
 using Drama;
 
 namespace Game {
@@ -87,6 +86,7 @@ namespace Game {
         }
 
         public void Travel(Room to) {
+            at = to;
         }
 
         public void Travel() {

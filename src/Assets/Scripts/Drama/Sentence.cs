@@ -244,8 +244,8 @@ namespace Drama
                         {
                             if (percent >= 0)
                             {
-                                if (type == '%') act = Rand.RndFloat(act, 0.01f * count, null);
-                                else act = Rand.RndCount(act, count, null);
+                                if (type == '%') act = Rand.RndFloat(act, 0.01f * count);
+                                else act = Rand.RndCount(act, count);
                                 if (act.Count == 0) valid = false;
                                 else fields.Add(new Field(act, detail, cs, _flags) { type = def ? FieldType.ListHidden : FieldType.List });
                             }
@@ -665,5 +665,12 @@ namespace Drama
         public static StringList Nightclub = new StringList("Late_Night Pinky's Meteor Coctail Dance Tango");
         public static StringList Motel = new StringList("Henrik's Spring Sunset Palmtree Shell_Beach Downtown Hillside");
         public static StringList Reporting = new StringList("reporting here");
+    }
+
+    static class Names
+    {
+        public static StringList Male = new StringList("James John Robert William Charles George Frank Joseph Edward Harry Walter Arthur Henry Albert Raymond Louis Fred Howard Ralph Jack");
+        public static StringList Female = new StringList("Mary Helen Dorothy Margaret Ruth Betty Virginia Mildred Frances Elizabeth Evelyn Alice Anna Jean Lillian Rose Marie Irene Grace Louise");
+        public static StringList Surname = new StringList("Smith Johnson Brown Miller Davis Wilson Moore Taylor Anderson Thomas Jackson White Harris Martin Thompson Clark Lewis Walker Hall Allen Young King Wright Baker Carter");
     }
 }
