@@ -106,6 +106,9 @@ namespace Game {
 
             Here = room;
             Focus = null;
+            if(ev)
+                foreach(Evidence e in room.ContainsEvidence())
+                    e.Known = true;
 
         }
 

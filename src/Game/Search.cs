@@ -287,6 +287,7 @@ namespace Game
                 Time(Engine.Rand.Rnd(10,15));
                 Adventure.Goto(r);
                 if (Engine.Rand.Chance(4)) Adventure.encounterstate.Select();
+                else Main.GlobalReset();
             }
         }
     }

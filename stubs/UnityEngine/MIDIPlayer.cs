@@ -1,4 +1,5 @@
 // Stand-in for the third-party MIDI player component behind Main.MusicPlayer: it says which file it plays.
+using System;
 using UnityEngine;
 
 public class MIDIPlayer : MonoBehaviour
@@ -7,6 +8,6 @@ public class MIDIPlayer : MonoBehaviour
 
     public void PlayMusic()
     {
-        Debug.Log("♪ Playing " + midiFilePath);
+        Console.WriteLine("(the juke box plays " + midiFilePath + ")");
     }
 }

@@ -13,11 +13,11 @@ public class GameFixture
         Scene.Start();
     }
 
-    // clicks the first button whose text starts with the given text
-    public void Click(string text)
+    // clicks the first button whose text starts with the given text, or the one after it
+    public void Click(string text, int after = 0)
     {
-        var b = Scene.Buttons().First(x => x.GetComponent<IconButton>().Text.text.StartsWith(text));
-        b.onClick.Invoke();
+        var texts = Texts;
+        Scene.Buttons()[System.Array.FindIndex(texts, t => t.StartsWith(text)) + after].onClick.Invoke();
     }
 
     public string[] Texts => Scene.Buttons().Select(b => b.GetComponent<IconButton>().Text.text).ToArray();

@@ -34,7 +34,7 @@ internal class Pattern<T,C> {
       string use = pat;
       if (n+1 < pattern.Length) {
         string pns = pattern[n+1];
-        var    ix  = pat.IndexOf(pns);
+        var    ix  = pns.Length == 0 ? pat.Length : pat.IndexOf(pns);
         if (ix<0) return null;
         use = pat.Substring(0,ix);
         pat = pat.Substring(ix+pns.Length);

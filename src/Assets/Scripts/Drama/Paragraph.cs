@@ -92,10 +92,5 @@ namespace Drama
         {
             return TestFlagsAll(l, MakeFlags(f, sep));
         }
-
-        public static bool TestFlagsAll(string l, string f, char sep)
-        {
-            return TestFlagsAll(MakeFlags(l, sep), f, sep);
-        }
     }
 }

@@ -669,8 +669,8 @@ namespace Drama
 
     static class Names
     {
-        public static StringList Male = new StringList("James John Robert William Charles George Frank Joseph Edward Harry Walter Arthur Henry Albert Raymond Louis Fred Howard Ralph Jack");
-        public static StringList Female = new StringList("Mary Helen Dorothy Margaret Ruth Betty Virginia Mildred Frances Elizabeth Evelyn Alice Anna Jean Lillian Rose Marie Irene Grace Louise");
-        public static StringList Surname = new StringList("Smith Johnson Brown Miller Davis Wilson Moore Taylor Anderson Thomas Jackson White Harris Martin Thompson Clark Lewis Walker Hall Allen Young King Wright Baker Carter");
+        public static StringList Male = new StringList("James John Robert William Charles George Frank Joseph Edward Harry Walter Arthur Henry Albert Raymond Louis Fred Howard Ralph Jack Thomas Richard Paul Carl Eugene Herbert Leonard Lloyd Martin Oscar Roy Stanley Vincent Warren Clarence Chester Harold Leo Milton Morris");
+        public static StringList Female = new StringList("Mary Helen Dorothy Margaret Ruth Betty Virginia Mildred Frances Elizabeth Evelyn Alice Anna Jean Lillian Rose Marie Irene Grace Louise Edna Gladys Hazel Ethel Thelma Lucille Pauline Vera Agnes Bernice Clara Doris Esther Florence Gloria Harriet Ida Josephine Kathleen Lois");
+        public static StringList Surname = new StringList("Smith Johnson Brown Miller Davis Wilson Moore Taylor Anderson Thomas Jackson White Harris Martin Thompson Clark Lewis Walker Hall Allen Young King Wright Baker Carter Adams Nelson Mitchell Roberts Turner Phillips Campbell Parker Evans Edwards Collins Stewart Morris Murphy Cook Rogers Morgan Cooper Peterson Reed Bailey Bell Kelly Howard Ward Cox Richardson Wood Watson Brooks Bennett Gray Hughes Price Sanders Myers Long Ross Foster Powell Jenkins Perry Russell Sullivan Fisher Hayes Graham Wallace Cole West Jordan Reynolds Hamilton Ford Marshall Owens Harrison Gibson Kennedy Wells Burke");
     }
 }
