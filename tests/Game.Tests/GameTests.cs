@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Drama;
 using Engine;
 using Game;
 using Xunit;
@@ -38,6 +39,24 @@ public class GameTests
         game.Scene.Click("p");
         Assert.Contains("Police", game.Texts);
         Assert.DoesNotContain(Case.client.name, game.Texts);
+    }
+
+    [Fact]
+    public void EverybodyHasPlacesInTheCity()
+    {
+        foreach (var a in Case.Actors)
+        {
+            Assert.Same(a.places[0], a.home);
+            Assert.All(a.places, p => Assert.Same(a, p.owner));
+            Assert.True(a.places.Count(p => p.known) >= 2);
+            Assert.True(a.dead || a.places.Contains(a.at) || a == Case.client);
+        }
+        // a known place makes its street known, and only known streets are offered by the taxi
+        var place = new Room("Zz Back Room") { outside = new Room("Zz Alley") };
+        place.Reveal();
+        Assert.True(place.outside.known);
+        var again = new Room("Zz Alley");
+        Assert.Same(again, Case.Rooms["Zz Alley"]);
     }
 
     [Fact]
@@ -105,6 +124,20 @@ public class GameTests
         Assert.Equal(checks + 1, Case.client.invchecks);
         Assert.Matches("^(I heard|I found|found|had to|my contacts|the word|Collected|.+ is also involved|Didn't find anything)", game.Console);
         Assert.DoesNotContain(game.Texts, t => t.StartsWith("Investigate"));
+    }
+
+    [Fact]
+    public void InvestigationRevealsEachUnknownFactOnce()
+    {
+        var who = Case.Actors.First(a => a.Known && !a.dead);
+        string line;
+        for (int n = 0; n < 50 && (line = World.Investigate(who, "official")) != null; n++)
+        {
+            Assert.StartsWith("I found out that ", line);
+            Assert.True(World.CaseFile.Last().Known);
+            Assert.True(World.CaseFile.Last().IsAbout(o => o.ToUniqueName() == who.name));
+        }
+        Assert.Null(World.Investigate(who, "official"));
     }
 
     [Fact]
