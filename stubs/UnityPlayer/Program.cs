@@ -13,6 +13,6 @@ while (running)
     Console.Write(scene.Screen() + "> ");
     var line = Console.ReadLine();
     if (line == null) break;
-    Console.WriteLine(line);
+    if (Console.IsInputRedirected) Console.WriteLine(line);
     if (!scene.Click(line.Trim())) Console.WriteLine("(no such button)");
 }
