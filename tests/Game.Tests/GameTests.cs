@@ -66,6 +66,25 @@ public class GameTests
         game.Click(Case.client.name, 1);
         Assert.StartsWith("\"", game.Console);
         Assert.True(Case.client.statgiven);
+        // and somebody else comes into the case: the office lists them
+        Assert.Contains(Case.Actors, a => a != Case.client && a != Case.victim && game.Texts.Contains(a.name));
+    }
+
+    // the case goes on from the office: what the living claim (as the interview takes it, not against themselves)
+    // names somebody besides them, the client and the victim
+    [Fact]
+    public void EveryClaimNamesSomebodyNew()
+    {
+        var cast = World.Story.features;
+        var old = new[] { Case.client.name, Case.victim.name };
+        foreach (var who in cast.Where(r => !r.kinds.Contains("dead")))
+            foreach (var claim in Adventure.Stage.CollectBits(who, "claim"))
+                for (int n = 0; n < 20; n++)
+                {
+                    var told = new Sentence(claim, cast, who);
+                    if (told.valid && !told.Collect("leverage").Contains(who))
+                        Assert.Contains(told.About(), r => r != who && !old.Contains(r.ToUniqueName()));
+                }
     }
 
     [Fact]
