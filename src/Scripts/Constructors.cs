@@ -121,7 +121,7 @@ namespace Adventure
 						if (centered == null)
 						{
 							// Randomized centered for each story
-							centered = interleaf[0][cc];
+							th.centered = centered = interleaf[0][cc];
 						}
 
 						foreach (var li in interleaf)

@@ -80,6 +80,25 @@ public class EngineLanguageTests
             Assert.NotNull(story.Feature(role));
         // people of the backstory carry into the case
         Assert.Contains(story.features, f => f.past != null && story.past.features.Contains(f.past));
+        var carried = story.features.First(f => f.past != null);
+        Assert.Equal(1, carried.FindDepth(carried.past));
+        Assert.Equal(-1, carried.FindDepth(story.features.First(f => f != carried)));
+    }
+
+    [Fact]
+    public void PropsAreMadeOnceUnlessNewOnesAreAsked()
+    {
+        var plot = new Adventure.TheatrePlot();
+        var murder = TypeElement.Types["murder"];
+        plot.CreateProps(murder);
+        plot.CreateProps(murder);
+        Assert.Single(plot.features);
+
+        plot.CreateProps(murder, null, false);
+        var props = new Element();
+        props.SetDetail("props.location", "location");
+        plot.CreateProps(props, false);
+        Assert.Equal(3, plot.features.Count);
     }
 
     [Fact]

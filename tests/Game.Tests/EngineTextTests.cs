@@ -70,6 +70,19 @@ public class EngineTextTests
         Assert.Equal("John Smith saw Mary Jones and left.", Tell(saw, left).Render(new Grammar()));
         Assert.Equal("John Smith and Mary Jones were there.", Tell(both).Render(new Grammar()));
         Assert.False(new Sentence("[zz nobody] left", cast, null, null, null).valid);
+        Assert.False(new Sentence("", cast, null, null, null).valid);
+        Assert.True(new Sentence("[zz seer] saw []", cast, null, null, null).valid);
+    }
+
+    [Fact]
+    public void AListAfterAnotherSubjectTakesThePlural()
+    {
+        var bob = Cast('m', "Bob", "Brown", "zz seen");
+        var cast = new List<Role> { john, mary, bob };
+        var left = new Sentence("[zz seer] left", cast, null, null, null);
+        var there = new Sentence("[>zz seen] {was} there", cast, null, null, null);
+
+        Assert.Equal("John Smith left. Mary Jones and Bob Brown were there.", Tell(left, there).Render(new Grammar()));
     }
 
     [Fact]
@@ -83,6 +96,10 @@ public class EngineTextTests
         Assert.Equal(new Role[] { john }, s.Collect("cash"));
         Assert.True(s.IsAllFlags("rumor,debt,cash"));
         Assert.Equal("John Smith paid Mary Jones", s.ToString());
+
+        s.ClearFlag("debt");
+        Assert.Empty(s.Collect("debt", false));
+        Assert.False(s.IsAnyFlags("debt"));
     }
 
     [Fact]

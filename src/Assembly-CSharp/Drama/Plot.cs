@@ -121,11 +121,11 @@ namespace Drama
         public void CreateProps(Element par, bool nonew = true)
         {
             if (par == null) return;
-            CreateProps(par.Matrix("props"));
+            CreateProps(par.Matrix("props"), par, nonew);
         }
         public void CreateProps(TypeElement typ, Element par = null, bool nonew = true)
         {
-            CreateProps(typ.Matrix("prop"));
+            CreateProps(typ.Matrix("prop"), par, nonew);
         }
         public virtual void CreateProps(List<List<string>> mx, Element par = null, bool nonew = true)
         {

@@ -23,7 +23,7 @@ namespace Drama
         {
             Element ov = a as Element;
             PrologSolution ret = new PrologSolution();
-            if (ov != null) ret.Add(frm, a, ov.Detail(name), this);
+            if (ov != null && ov.Detail(name) != null) ret.Add(frm, a, ov.Detail(name), this);
              
             return ret;
         }

@@ -106,7 +106,7 @@ namespace Drama
                 List<object[]> oc = orrule.expand(frm, Prolog.Unknown, b);
                 foreach (object[] item in oc)
                 {
-                    if (item[0].Is(cnd)) ret.Add(frm, item[0], b, this);
+                    if (item[0] != Prolog.Unknown && item[0].Is(cnd)) ret.Add(frm, item[0], b, this);
                 }
             }
             return ret;
@@ -119,7 +119,7 @@ namespace Drama
                 List<object[]> oc = orrule.expand(frm, a, Prolog.Unknown);
                 foreach (object[] item in oc)
                 {
-                    if (item[1].Is(cnd)) ret.Add(frm, a, item[1], this);
+                    if (item[1] != Prolog.Unknown && item[1].Is(cnd)) ret.Add(frm, a, item[1], this);
                 }
             }
             return ret;

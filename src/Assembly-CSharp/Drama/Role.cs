@@ -62,9 +62,8 @@ namespace Drama
         public int FindDepth(Role p)
         {
             if (p == this) return 0;
-            if (past != null)
-                return past.FindDepth(p) + 1;
-            return -1;
+            int d = past == null ? -1 : past.FindDepth(p);
+            return d < 0 ? -1 : d + 1;
         }
         /// <summary>
         /// Returns zero if this is a root.
@@ -204,7 +203,7 @@ namespace Drama
                 case "long name":
                     return the + name + (mode == Gen ? "'s" : string.Empty);
                 case "a name":
-                    return ("ayeiou".Contains(name[0].ToString()) ? "an " : "a ") + name;
+                    return ("aeiouAEIOU".Contains(name[0].ToString()) ? "an " : "a ") + name;
                 case "short name":
                     return name + (mode == Gen ? "'s" : string.Empty);
                 case "unique name":

@@ -15,7 +15,7 @@ internal class Parser {
 							 patt    = new HashSet<Word>(),
 							 kind    = new HashSet<Word>(),
 							 inst    = new HashSet<Word>();
-	Dictionary<List<Word>,Word>compounds=new  Dictionary<List<Word>,Word>();
+	Dictionary<string,Word>compounds=new  Dictionary<string,Word>();
 
 	public Parser() {
 		word    = Keyword("word", null);
@@ -35,7 +35,7 @@ internal class Parser {
 		Keyword("explicit", "kind classifier");
 	}
 	Word word, syntax, clsfr;
-	static List<string>keywords		 = Paragraph.MakeFlags("is of,are of,is,are,has,have,has no,have no", ',');
+	static List<string>keywords		 = Paragraph.MakeFlags("is of,are of,is,are,has no,have no,has,have", ',');
 	static string Escape(string sen) {
 		return sen;
 	}
@@ -194,12 +194,13 @@ internal class Parser {
 	Word ParseWord(string w) { w = ParseLiteral(w); return words[w]; }
 	Word Compound(Word w) { return w; }
 	Word Compound(List<Word> cmp) { if (cmp.Count==1) return cmp[0];
-		var w = compounds.Get(cmp);
+		var text = cmp.ToListing(".",".");
+		var w = compounds.Get(text);
 		if (w==null) {
 			w = new Word(this);
-			w.text = cmp.ToListing(".",".");
+			w.text = text;
 			w.compound = true;
-			compounds.Set(cmp, w);
+			compounds.Set(text, w);
 		}
 		return w;
 	}

@@ -214,7 +214,8 @@ namespace Drama {
       } else if (pool.Count == 1 && cou > 2 && mode == ' ') {
         ret = "except for " + ActorName(pool[0], oplong, opshrt, mode) + ", " + ActorsPronoun(they, mode);
       } else if (pool.Count > 0) {
-        they = lst = lscp;
+        lst = lscp;
+        they = new List<Role>(lscp);
       }
       while (lst.Count > 0) {
         if (ret.Length > 0) {
@@ -265,7 +266,7 @@ namespace Drama {
           if (end < 0) end = input.Length;
           var tag = input.Substring(0, end);
           input = end < input.Length ? input.Substring(end + 1) : String.Empty;
-          if (tag[0] != '/') txt += '@';
+          if (tag.Length == 0 || tag[0] != '/') txt += '@';
         }
       }
       return txt;

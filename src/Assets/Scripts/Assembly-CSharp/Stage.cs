@@ -86,7 +86,7 @@ namespace Adventure
              { Role c = p.Feature(bits);
                if(c != null && !c.kinds.Contains("hidden role")) franch = c.unique_name + " ";
               }
-           casename = Sentence.Capitalize(p.type);
+           casename = franch + Sentence.Capitalize(p.type);
           }
        }
 

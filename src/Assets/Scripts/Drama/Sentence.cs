@@ -182,10 +182,10 @@ namespace Drama
 
                     input = input.Substring(pos + 1);
                     int endp = input.IndexOf(']');
-                    if (pos < 0) endp = input.Length;
+                    if (endp < 0) endp = input.Length;
 
                     string field = input.Substring(0, endp);
-                    input = input.Substring(endp + 1);
+                    input = endp < input.Length ? input.Substring(endp + 1) : string.Empty;
 
                     char cs = Mode(ref field, new char[] { '\'', '^', '/' });
                     bool incl = !Mode(ref field, '~');
@@ -263,7 +263,8 @@ namespace Drama
 
                         lastsubj = new List<Role>(act);
 
-                        _flags = new List<string>();
+                        // the pending flags go to the next field that takes them
+                        if (fields.Count > 0 && fields[fields.Count - 1].flags == _flags) _flags = new List<string>();
 
                         if (!valid) break;
                     }
@@ -358,12 +359,13 @@ namespace Drama
             {
                 if (flds)
                 {
-                    foreach (Field f in fields) f.flags.Remove(flag);
+                    foreach (Field f in fields) f.flags?.Remove(flag);
+                    _all_flags.Remove(flag);
                 }
             }
             else
             {
-                if (!flds) _all_flags.Remove(flag);
+                _all_flags.Remove(flag);
             }
             return this;
         }
@@ -465,7 +467,7 @@ namespace Drama
                             }
                 }
             }
-            if (subj && subject != null && _flags.Contains(flag)) foreach (Role a in subject) if (a == act)
+            if (subj && subject != null && (flag == null || _flags.Contains(flag))) foreach (Role a in subject) if (a == act)
                     {
                         foreach (string s in _flags) o.SetAdd(s);
                         break;
@@ -509,7 +511,7 @@ namespace Drama
 
         public static bool Mode(ref string str, char t)
         {
-            if (str[0] == t)
+            if (str.Length > 0 && str[0] == t)
             {
                 str = str.Substring(1);
                 return true;
@@ -520,7 +522,7 @@ namespace Drama
 
         public static char Mode(ref string str, char[] t)
         {
-            if (t.Contains(str[0]))
+            if (str.Length > 0 && t.Contains(str[0]))
             {
                 char o = str[0];
                 str = str.Substring(1);
@@ -558,9 +560,9 @@ namespace Drama
                     if (pos > 0) o += input.Substring(0, pos);
                     input = input.Substring(pos + 1);
                     int endp = input.IndexOf(rdlim);
-                    if (pos < 0) endp = input.Length;
+                    if (endp < 0) endp = input.Length;
                     string field = input.Substring(0, endp);
-                    input = input.Substring(endp + 1);
+                    input = endp < input.Length ? input.Substring(endp + 1) : string.Empty;
 
                     if (map == null && tst) return null;
                     string s = map(field);
