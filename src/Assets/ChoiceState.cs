@@ -118,6 +118,7 @@ namespace Game {
               Adventure.bonusstate.who = current;
               Adventure.bonusstate.Select();
             }));
+            srch--;
             if (srch == 0) break;
           }
         }
@@ -168,6 +169,7 @@ namespace Game {
                 Adventure.evidencestate.Focus = ev;
                 Adventure.evidencestate.Select();
               }));
+              srch--;
             }
           }
         }

@@ -232,7 +232,7 @@ namespace Game {
     }
 
     public Evidence AddEvidence(string t, string n = null) {
-      return null;
+      return new Evidence(t, n) { location = location };
     }
     
     public Evidence AddProp(string t, string n = null) {

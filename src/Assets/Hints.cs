@@ -37,6 +37,7 @@ namespace Game {
     }
 
     public static void Init(int tutlev = 0) {
+      hints.Clear();
       AddHint("nosamples", "I haven't collected any samples yet to compare it to.", true);
       AddHint("allsamples", "I already compared that to all the samples I've got.", true);
       AddHint("address book", "The address book may reveal new suspects and witnesses.", true);

@@ -93,8 +93,8 @@ namespace Game {
 
         public static void Damage(int dmg=1) {
 
-            Player.health--;
-            if(Player.health == 0) {
+            Player.health -= dmg;
+            if(Player.health <= 0) {
                 Main.Print("You are knocked out and wake up in the hospital.");
                 Player.health = Rand.Rnd(2, 3);
                 encounterstate.Time(Rand.Rnd(120, 240));
@@ -698,7 +698,7 @@ namespace Game {
                     }
 
 
-                    Debug.Log(ev.name + " > " + ev.location.name);
+                    Debug.Log(ev.name + " > " + ev.location?.name);
 
                 
                 }
@@ -721,7 +721,7 @@ namespace Game {
             client.Travel(Here);
             client.public_role.Add("client");
 
-            Debug.Log("MURDER WEAPON " + EvidenceFactory.MurderWeapon.location.name);
+            Debug.Log("MURDER WEAPON " + EvidenceFactory.MurderWeapon.location?.name);
 
             foreach(Room room in Rooms.Values.Where(rr => rr.known)) {
                 room.Reveal();

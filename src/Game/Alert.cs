@@ -237,7 +237,7 @@ namespace Game
                 Actor a = data as Actor;
                 if (a != null)
                 {
-                    string line = Adventure.Interview(a);
+                    string line = Adventure.Interview(a) ?? "Sorry, I got nothing for you...";
                     Main.PrintLine(line);
                     Select();
                 }

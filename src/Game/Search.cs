@@ -56,7 +56,7 @@ namespace Game
         {
             string cmd = data as string;
             Room from = dest.outside;
-            if (cmd == "shoot" || cmd == "lockpick")
+            if (cmd == "shoot" || cmd == "lockpick" && Adventure.PickLocks > 0)
                 dest.locked = false;
             if (cmd == "lockpick")
             {
@@ -254,10 +254,10 @@ namespace Game
                         Main.PrintLine("You shake your fist and the thugs flee.");
                         break;
                     case "bribe":
-                        Main.PrintLine("You draw your gun and the thugs flee.");
+                        Main.PrintLine("You pay the thugs off and they leave.");
                         break;
                     case "flee":
-                        Main.PrintLine("You draw your gun and the thugs flee.");
+                        Main.PrintLine("You run off before the thugs catch you.");
                         break;
                 }
             Main.GlobalReset();

@@ -134,6 +134,14 @@ public class GameTests
     }
 
     [Fact]
+    public void ALetterProvesTheFactItComesFrom()
+    {
+        var fact = World.CaseFile[0];
+        CluesFactory.Clues["letter"](fact, Case.client);
+        Assert.Same(fact, Evidence.AllEvidence.Last().clue);
+    }
+
+    [Fact]
     public void InvestigatingAPersonReportsWhatWasFound()
     {
         Bonus(Case.client);
@@ -207,6 +215,7 @@ public class GameTests
         Case.PickLocks = 0;
         game.Click("Use a lockpick");
         Assert.Equal("Haven't got any more picklocks left...\n", game.Console);
+        Assert.True(places[0].locked);
         Case.PickLocks = 1;
         game.Click("Use a lockpick");
         Assert.Equal(0, Case.PickLocks);
@@ -252,6 +261,8 @@ public class GameTests
         Assert.Equal(to, Case.Here.name);
         Assert.Equal(to, Main.main.loctitle.text);
         Assert.True(Main.main.gamestate is ChoiceState || Main.main.gamestate is EncounterState);
+        // the ride took time: people moved on, and move again later, not at the next step
+        Assert.All(Case.Actors, a => Assert.True(a.dead || a.travelnext > 0));
     }
 
     [Fact]
@@ -325,6 +336,13 @@ public class GameTests
         Assert.Contains("I should interview my current witnesses first, before I do anything else.", output);
         Assert.Contains("[n] Notepad  [p] Phone  [t] Taxi  [m] Menu", output);
         Assert.EndsWith("> 1\n", output);
+
+        // another level, then a new game, in the same run
+        Hints.Init(2);
+        Hints.Init();
+        Main.Cls();
+        Assert.Null(Hints.Get("interview"));
+        Assert.NotNull(Hints.Get("nosamples"));
     }
 
     // a trace of who on the evidence, matched to their sample

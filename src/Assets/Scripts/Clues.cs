@@ -83,7 +83,7 @@ namespace Game {
             });
             Clues.Add("letter", (s, c) => {
                 var e = EvidenceFactory.Note(c, null, "blackmail note");
-                e.SetOwnerPrint(c);
+                e.SetOwnerPrint(c).SetClue(s);
                 e.desc = "The note says: pay up or your dirty little secret gets out!";
             });
         }

@@ -109,8 +109,10 @@ namespace Game {
                 return;
 
             travelnext -= min;
-            if (travelnext <= 0)
+            if (travelnext <= 0) {
                 Travel();
+                travelnext = Rand.Rnd(10, 30);
+            }
         }
 
         public void Activate(Drama.Sentence f) {
