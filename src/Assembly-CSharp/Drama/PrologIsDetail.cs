@@ -22,8 +22,9 @@ namespace Drama
         public override PrologSolution SolveB(IReality frm, object a, Predicate<object> cnd)
         {
             Element ov = a as Element;
+            string bv = ov == null ? null : ov.Detail(name);
             PrologSolution ret = new PrologSolution();
-            if (ov != null && ov.Detail(name) != null) ret.Add(frm, a, ov.Detail(name), this);
+            if (bv != null) ret.Add(frm, a, bv, this);
              
             return ret;
         }
