@@ -44,7 +44,7 @@ namespace Drama
       flood = new Dictionary<tloc, PathNode>();
       var n = new PathNode(f);
       flood.Add(f, n);
-      var todo = new System.Collections.Generic.SortedSet<PathNode>(new comparer());
+      var todo = new SortedSet<PathNode>(new comparer());
       todo.Add(n);
 
       while (todo.Count > 0)
@@ -83,6 +83,6 @@ namespace Drama
       return null;
     }
 
-    public System.Collections.Generic.SortedSet<PathNode> Flood() { var r = new System.Collections.Generic.SortedSet<PathNode>(new comparer()); foreach (var n in flood.Values) r.Add(n); return r; }
+    public SortedSet<PathNode> Flood() { var r = new SortedSet<PathNode>(new comparer()); foreach (var n in flood.Values) r.Add(n); return r; }
   }
 }
