@@ -53,8 +53,7 @@ namespace Drama
         todo.Remove(n);
         if (t != null && n.loc == t) return n;
 
-        var exits = this.exits(n.loc);
-        foreach (var e in exits)
+        foreach (var e in this.exits(n.loc))
         {
           var c = n.cost + e.cost;
           PathNode m;

@@ -12,8 +12,7 @@ namespace Drama {
 
     public static INode NewNode(object root) {
       if (root is Role) {
-        Role role = root as Role;
-        return new Game.Actor(role);
+        return new Game.Actor(root as Role);
       }
       return new Adventure.Node();
     }
@@ -67,7 +66,7 @@ namespace Drama {
     }
 
     public static OConnector RuleConnector(string rule) {
-      OConnector cnr = new OConnector(
+      return new OConnector(
         new Connector<object, object>.Exits(
           delegate (object loc) {
             var ls = new List<Connector<object, object>.Exit>();
@@ -78,7 +77,6 @@ namespace Drama {
           }
           )
       );
-      return cnr;
     }
   }
 }

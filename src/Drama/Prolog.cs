@@ -26,8 +26,7 @@ namespace Drama
                 bool res = true;
                 if (l[a] != Unknown && l[b] != Unknown)
                 {
-                    bool e = frm.Related(l[a], l[b], rule).True;
-                    if (not != e) ret.Add(l);
+                    if (not != frm.Related(l[a], l[b], rule).True) ret.Add(l);
                 }
                 else if (not) res = false;
                 else if (l[a] == Unknown && l[b] == Unknown) res = false;

@@ -60,8 +60,7 @@ namespace Drama
             /// </summary>
             public bool related(IReality frm, object a, object b)
             {
-                List<object[]> re = expand(frm, a, b);
-                return re.Count > 0;
+                return expand(frm, a, b).Count > 0;
             }
             public void addconst(string nam, object val)
             {

@@ -43,7 +43,7 @@ namespace Drama
             name = n;
             desc = d;
         }
-        public IEnumerable<Role> history => this.History<Role>().Cast<Role>();
+        public IEnumerable<Role> history => this.History<Role>();
         public new Role past => base.past as Role;
         public new Role root => base.root as Role;
         public INode node => rootnode ?? root.rootnode;

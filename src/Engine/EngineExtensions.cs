@@ -294,7 +294,7 @@ namespace Engine
 
         public static int Rnd(int a, int b)
         {
-            return (int)(a + rnd.Next(b - a + 1));
+            return a + rnd.Next(b - a + 1);
         }
 
         public static bool Check(int l1, int l2)
@@ -309,7 +309,7 @@ namespace Engine
 
         public static int Rnd(Random rnd, int a, int b)
         {
-            return (int)(a + rnd.Next(b - a + 1));
+            return a + rnd.Next(b - a + 1);
         }
 
         public static obj RndSafe<obj>(Random rnd, List<obj> list) where obj : class
