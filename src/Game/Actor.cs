@@ -376,18 +376,18 @@ namespace Game {
                     return s;
             }
             string r = null;
-            var ff = true;
-            var cc = "claim";
+            var rewrite = true;
+            var bits = "claim";
             if (l == null)
-                ff = false;
+                rewrite = false;
             else if (l.flags.TestFlagsAny("official",','))
-                cc = "official";
+                bits = "official";
             else if (this.title == "policeman")
-                cc = "police records";
+                bits = "police records";
             else
-                ff = false;
+                rewrite = false;
 
-            var f = World.Investigate(ff, cc, null, null, s => {
+            var f = World.Investigate(rewrite, bits, null, null, s => {
                 var ss = s as Sentence;
                 if (ver != null && !ver(ss))
                     return false;
@@ -397,7 +397,7 @@ namespace Game {
             if (f != null) {
                 f.Reveal();
                 World.CaseFile.Add(f as Sentence);
-                if (!ff) {
+                if (!rewrite) {
                     if (f.IsAnyFlags("claim"))
                         (f.About("subject").First().AsNode() as ICaseFile).AddFact(f);
                     else

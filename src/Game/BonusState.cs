@@ -244,8 +244,7 @@ namespace Game {
       list.Add(Break());
       foreach (var e in traces) {
         list.Add(CreateCommand(StringExtensions.CapitalizeAll(e.name), e).Action(c => {
-          Evidence a = (Evidence)c.data;
-          Adventure.evidencestate.Focus = a;
+          Adventure.evidencestate.Focus = (Evidence)c.data;
           Adventure.evidencestate.Select();
         }));
       }
@@ -253,8 +252,7 @@ namespace Game {
       foreach (var s in current.samples) {
         if (s != "address" && s != "face") {
           list.Add(CreateCommand(string.Empty, new Evidence.Trace(current, "trace", s, true, true, null)).Action(c => {
-            Actor a = current;
-            Main.PrintLine(a.name + "'s " + ((Evidence.Trace)c.data).tag + " sample. Match it to the traces found on evidence.");
+            Main.PrintLine(current.name + "'s " + ((Evidence.Trace)c.data).tag + " sample. Match it to the traces found on evidence.");
           }));
         }
       }

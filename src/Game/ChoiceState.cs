@@ -76,11 +76,6 @@ namespace Game {
 
     public override List<Command> Begin() {
       var list = base.Begin();
-
-      var af = !(Adventure.Focus == null);
-      var ap = !(Adventure.Who == null);
-      bool a = af || ap;
-      bool losa = !Adventure.Simple && Adventure.Here.owner != null;
       
       var ss = new List<Actor>();
       var susp = Adventure.Suspects();
@@ -114,8 +109,7 @@ namespace Game {
         foreach (var i in Adventure.Actors) {
           if (i.Known && !ss.Contains(i)) {
             list.Add(CreateCommand(i.name, i).Action(c => {
-              Actor current = (Actor)c.data;
-              Adventure.bonusstate.who = current;
+              Adventure.bonusstate.who = (Actor)c.data;
               Adventure.bonusstate.Select();
             }));
             srch--;
@@ -155,18 +149,15 @@ namespace Game {
           if (srch <= 0) break;
           if (e.Known && !e.invisible) { 
             bool unident = false;
-            if (!unident) {
-              foreach (var t in e.traces) {
-                if (!t.identified) {
-                  unident = true;
-                  break;
-                }
+            foreach (var t in e.traces) {
+              if (!t.identified) {
+                unident = true;
+                break;
               }
             }
             if (unident) {
               list.Add(CreateCommand(e.name.CapitalizeAll(), e).Action(c => {
-                Evidence ev = (Evidence)c.data;
-                Adventure.evidencestate.Focus = ev;
+                Adventure.evidencestate.Focus = (Evidence)c.data;
                 Adventure.evidencestate.Select();
               }));
               srch--;

@@ -74,7 +74,7 @@ namespace Game {
             identified = true;
             parent.Update();
             parent.card.Print();
-            ((from as Actor).priority)++;
+            (from as Actor).priority++;
             return true;
           }
           return false;
@@ -84,9 +84,9 @@ namespace Game {
           bool ship = !StringExtensions.MakeFlags("identity").Contains(type);
           if (identified) {
             if (ship) {
-              return @from.ToUniqueName() + "'s " + tag;
+              return from.ToUniqueName() + "'s " + tag;
             } else {
-              return tag.Capitalize() + ": " + @from.ToUniqueName();
+              return tag.Capitalize() + ": " + from.ToUniqueName();
             }
           } else if (mask != null) {
             return tag.Capitalize() + ": " + mask;

@@ -91,7 +91,6 @@ namespace Game {
     }
 
     private void ProcessStatement(Sentence f, string flag) {
-      var done = new List<string>();
       var actors = f.Collect(flag);
       foreach (var role in actors) {
         var rg = new Grammar();
@@ -101,8 +100,7 @@ namespace Game {
         rg.longname = "short name";
         var rs = f.Render(rg, true);
         rg.Pop();
-        var nd = World.Roster.FindNode(role.unique_name);
-        var actor = nd as Actor;
+        var actor = World.Roster.FindNode(role.unique_name) as Actor;
         if (actor != null) {
           actor.priority++;
           var ld = new Leverage(theatre, flag, rs, f, f.CollectFlags(role, flag));
