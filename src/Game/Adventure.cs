@@ -419,7 +419,7 @@ namespace Game {
 
 
             foreach(string s in "Terry Winter's office,Police Station,City Hospital,Daily Chthonicle,Bank".MakeFlags(',')) {
-                Room _ = new Room(s) { known = true };
+                new Room(s) { known = true };
             }
 
 
@@ -432,11 +432,11 @@ namespace Game {
             reglonoffice.Add(Rooms["Docks"]);
 
 
-            List<Room> pentarea = new List<Room>(){
+            List<Room> villaarea = new List<Room>(){
                 Rooms["Memorial Park"], Rooms["Main Street"]
             };
 
-            List<Room> villaarea = new List<Room>(){
+            List<Room> pentarea = new List<Room>(){
                 Rooms["Emerald Hotel"], Rooms["Main Street"], Rooms["Broadway Boulevar"], Rooms["Downtown"]
             };
 
@@ -584,12 +584,12 @@ namespace Game {
 
 
                         if(actor.hasvilla != null) {
-                            okups.Add(Place(actor, "villa", pentarea, false, actor.hasvilla));
+                            okups.Add(Place(actor, "villa", villaarea, false, actor.hasvilla));
 
                         }
 
                         if(actor.haspent != null) {
-                            okups.Add(Place(actor, "penthouse", villaarea, false, actor.haspent));
+                            okups.Add(Place(actor, "penthouse", pentarea, false, actor.haspent));
 
                         }
 
@@ -861,13 +861,12 @@ namespace Game {
 
             Sentence st = who == null ? null : who.lastfact;
             
-            bool rr = Evidence.VerifySample(trace, a);
+            bool match = Evidence.VerifySample(trace, a);
 
             if(who != null) {
-                if(rr && who.lastfact == st) {
+                if(match && who.lastfact == st) {
 
-                    Sentence ss = new Sentence(trace.tag + " found on " + trace.parent.name);
-                    who.Activate(ss);
+                    who.Activate(new Sentence(trace.tag + " found on " + trace.parent.name));
 
                     if(trace.parent.topics.Count >0)
                         who.nervous++;
@@ -875,7 +874,7 @@ namespace Game {
                 }
             }
 
-            return rr;
+            return match;
         }
 
 

@@ -124,8 +124,8 @@ namespace Game
                     if (par.sentences.Count > 0)
                     {
                         working.Remove(a);
-                        string rnd = par.Render(grammar);
-                        cmds.AddRange(focus == a ? CreateTopic(a, rnd) : CreateTopic2(a, rnd));
+                        string rendered = par.Render(grammar);
+                        cmds.AddRange(focus == a ? CreateTopic(a, rendered) : CreateTopic2(a, rendered));
                     }
                 }
             }

@@ -25,7 +25,7 @@ namespace Game
 
 		public static IEnumerable<Evidence> ContainsEvidence(this object loc, Boolean known = false)
 		{
-			return Game.Evidence.AllEvidence.Where(w => (object)w.location == loc && (!known || w.Known));
+			return Game.Evidence.AllEvidence.Where(w => w.location == loc && (!known || w.Known));
 		}
 
 		public static Evidence AddSuspectList(Evidence ev, global::Adventure.TheatrePlot p, int min = 3, int max = 4)
@@ -472,9 +472,7 @@ namespace Game
 				e.SetOwner(h);
 			}
 
-			Evidence ev1 = null;
-
-			ev1 = Note(d, h, "blackmail note");
+			Evidence ev1 = Note(d, h, "blackmail note");
 			
 			if(Rand.Chance(1))
 			{

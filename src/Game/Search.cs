@@ -86,8 +86,7 @@ namespace Game
             }
             else if (cmd == "breakin")
             {
-                int f = Engine.Rand.Rnd(from.picklock, from.picklockt);
-                Adventure.Bonus -= f;
+                Adventure.Bonus -= Engine.Rand.Rnd(from.picklock, from.picklockt);
             }
             else if (cmd == "bribe")
             {
@@ -156,12 +155,10 @@ namespace Game
             cmds.Add(CreateCommand(ap.name, ap).Action(c => { }));
             cmds.Add(CreateCommand(ap.Desc(false), ap).Style(Main.SAction, true).Icon("Goto").Action(c => { }));
 
-            int s = 0;
             string desc = "The air is clear...";
             if (dest.searched >= 3)
             {
-                s = dest.searched - 3;
-                switch (s)
+                switch (dest.searched - 3)
                 {
                     case 0:
                         desc = "I should hurry up...";
