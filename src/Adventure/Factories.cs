@@ -32,8 +32,7 @@ namespace Adventure
                 SetDetail("icon", string.Empty, '-', false).SetDetail("aname", "something", '-', false);
 			Mythos.NewType("prop", "role", true).Defining();
 
-			var roles = Mythos.NewType("story", null, false).Abstract();
-			roles.SetDetailObj("keys", 2, '-', false); // max(min) number of actors
+			Mythos.NewType("story", null, false).Abstract().SetDetailObj("keys", 2, '-', false); // max(min) number of actors
 
 			Mythos.NewType("atomic", null, false).Abstract();
 			

@@ -98,7 +98,7 @@ namespace Adventure
           if(trg != null)                    //A subtype is required: e.g. "employer" and "victim"
             { TypeElement cmp = Mythos.CompoundTypeElement(role,trg);
               Log("COMPOUND: " + cmp.type); 
-              return cmp.NewInstance((Element)past) as Role;
+              return cmp.NewInstance(past) as Role;
             }
            else
             return Mythos.NewRole(role,past);
@@ -155,8 +155,7 @@ namespace Adventure
 
        //Create an older version of a story unit to provide a context for the current characters and events.
        static public TheatrePlot NewBackstory(TypeElement forplot, string template, Element prm = null)
-         { TheatrePlot res = Mythos.NewStory(template,prm);
-           return res;
+         { return Mythos.NewStory(template,prm);
           }
 
        //Default verifier to be used in IFact validation.

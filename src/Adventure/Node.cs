@@ -126,7 +126,7 @@ namespace Adventure
 
         public bool Match(object o)
         {
-            return (object)o.AsNode() == (object)this;
+            return o.AsNode() == this;
         }
     }
 

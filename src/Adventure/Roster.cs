@@ -39,10 +39,10 @@ namespace Adventure
 
         public INode FindNode(string id)
         {
-            foreach (var kv in roster)
+            foreach (var node in roster)
             {
-                if (kv.ToUniqueName() == id)
-                    return kv;
+                if (node.ToUniqueName() == id)
+                    return node;
             }
             return null;
         }
@@ -64,7 +64,7 @@ namespace Adventure
 
             foreach (ICaseFile cf in (from INode r in roster where r is ICaseFile select r).Cast<ICaseFile>())
             {
-                var no = cf as Node;
+                var node = cf as Node;
 
                 var intro = new Paragraph();
 
@@ -80,7 +80,7 @@ namespace Adventure
                     {
                         if (close != null)
                         {
-                            if ((object)close == (object)cf ||
+                            if (close == cf ||
                                 Paragraph.TestFlagsAny(f.all_flags, "intro,outro", ','))
                             {
                                 // Permanent intro 
@@ -91,22 +91,20 @@ namespace Adventure
                             }
                         }
 
-                        var ne = f;
-
-                        infodata.AddSentence(ne);
+                        infodata.AddSentence(f);
                     }
 
                     gram.Push();
 
                     gram.it = gram.he = gram.she = source;
 
-                    var injo = infodata.Render(gram);
+                    var info = infodata.Render(gram);
 
                     var closeNode = close as Node;
 
-                    if (closeNode != null && !string.IsNullOrEmpty(injo))
+                    if (closeNode != null && !string.IsNullOrEmpty(info))
                     {
-                        closeNode.card.AddData(cf, new Paragraph(" " + injo));
+                        closeNode.card.AddData(cf, new Paragraph(" " + info));
 
                         closeNode.card.Print();
                     }
@@ -120,8 +118,8 @@ namespace Adventure
 
                 if (!string.IsNullOrEmpty(outg))
                 {
-                    no.card.AddData(cf, new Paragraph(" " + outg));
-                    no.card.Print();
+                    node.card.AddData(cf, new Paragraph(" " + outg));
+                    node.card.Print();
                 }
 
                 gram.Pop();
@@ -135,9 +133,7 @@ namespace Adventure
 
 		public static List<CaseFile> OpenCases()
 		{
-			var res = new List<CaseFile>(); 
-			
-			return res;
+			return new List<CaseFile>();
 		}
     }
 }

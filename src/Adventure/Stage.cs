@@ -80,10 +80,10 @@ namespace Adventure
     //Takes the plots element type to work out the plot's heading and who if anyone it is "centered" on. 
     public void Center(Plot p)
       { if(p.element_type != null)
-         { string bits = p.element_type.Detail("centered");
+         { string centered = p.element_type.Detail("centered");
            String franch = String.Empty;
-           if(bits != null)
-             { Role c = p.Feature(bits);
+           if(centered != null)
+             { Role c = p.Feature(centered);
                if(c != null && !c.kinds.Contains("hidden role")) franch = c.unique_name + " ";
               }
            casename = franch + Sentence.Capitalize(p.type);
@@ -123,8 +123,7 @@ namespace Adventure
      public Stage RevealPast(int dpth)
       { Plot p = plot;
         while(p.past != null && dpth-- > 0) p = p.past;
-        Stage res = new Stage(p,10);
-        return res;
+        return new Stage(p,10);
        }     
 
     public Stage Reveal(int maxnum, string bits, string report = null) => Reveal(plot,maxnum,bits,report);
