@@ -13,7 +13,7 @@ namespace Adventure
 
         public static List<TypeElement> TypeOr(string det, string val)
         {
-            return Drama.Element.SelectOr<TypeElement>(det, val, Engine.Unity.TE<TypeElement, Element>(AllKinds));
+            return Drama.Element.SelectOr<TypeElement>(det, val, Engine.ListExtensions.ToEnumerable<TypeElement, Element>(AllKinds));
         }
 
         public static List<TypeElement> Type(string scr)

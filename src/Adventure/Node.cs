@@ -24,7 +24,7 @@ namespace Adventure
         {
             get
             {
-                return Engine.Unity.TE<Sentence, IFact>(this.facts);
+                return Engine.ListExtensions.ToEnumerable<Sentence, IFact>(this.facts);
             }
         }
 

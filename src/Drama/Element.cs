@@ -254,8 +254,7 @@ namespace Drama
     /// </summary>
     protected static string register_id(PermanentElement p)
     {
-      int count = directory.Count;
-      string s = count.ToString();
+      string s = directory.Count.ToString();
       directory.Add(s, p);
       return s;
     }

@@ -99,16 +99,14 @@ namespace Drama
     #endregion
     public static bool Test(this IElement self, string script, string det = "kinds") 
     {
-      var x = new List<IElement> { self };
-      var m = Element.Collect(script, x, det);
-      return m.Count > 0;
+      return Element.Collect(script, new List<IElement> { self }, det).Count > 0;
     }
     public static IEnumerable<O> History<O>(this O self) where O:PermanentElement
     {
       var l = new List<O>();
       while (self != null)
       {
-        l.Add(self as O);
+        l.Add(self);
         self = self.past as O;
       }
       return l;

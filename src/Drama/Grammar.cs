@@ -32,7 +32,7 @@ namespace Drama {
 
     public Grammar() {}
 
-    public Grammar(Adventure.Stage t, int krneki = 0) {
+    public Grammar(Adventure.Stage t, int unused = 0) {
       pool = t.pool;
       known = t.known;
       all = t.all;
@@ -133,7 +133,7 @@ namespace Drama {
         unknown.Remove(unm);
         nm = cnt.ToString(oplong, mode) + (debug ? "{" + cnt.role + "}" : String.Empty);
       }
-      if (!no_titles && !list && mode == ' ' && cnt.public_role != null) {
+      if (!no_titles && !list && mode == Nom && cnt.public_role != null) {
         string ti;
         string tit = cnt.PublicRole;
         if (known_title.TryGetValue(unm, out ti)) {
@@ -163,9 +163,9 @@ namespace Drama {
     public string ActorsPronoun(List<Role> lst, char mode = ' ') {
       if (lst.Count > 1) {
         switch (mode) {
-          case '^':
+          case Acc:
             return "them";
-          case '\'':
+          case Gen:
             return "their";
           default:
             return "they";
@@ -178,7 +178,7 @@ namespace Drama {
 
     public string DetailList(List<Role> ls, string det, char mode = ' ') {
       if (mode == Acc) {
-        return ActorsList(ls, det, det, ' ');
+        return ActorsList(ls, det, det, Nom);
       } else {
         return ls.ToListingOp(det, mode, ", ", " and ");
       }
@@ -191,15 +191,15 @@ namespace Drama {
     public string ActorsList(List<Role> ls, string oplong = "long name", string opshrt = "short name", char mode = ' ') {
 
       List<Role> lst = new List<Role>();
-      var pool = new List<Role>(they);
+      var rest = new List<Role>(they);
       var lscp = new List<Role>();
       foreach (var l in ls) {
         if (!lscp.Contains(l)) lscp.Add(l);
       }
-      var cou = pool.Count;
+      var cou = rest.Count;
       foreach (var l in lscp) {
         if (they.Contains(l)) {
-          pool.Remove(l);
+          rest.Remove(l);
         } else {
           they.Add(l);
           lst.Add(l);
@@ -207,13 +207,13 @@ namespace Drama {
       }
       string ret = String.Empty;
 
-      if (pool.Count == 0 && cou > 1) {
+      if (rest.Count == 0 && cou > 1) {
         ret = ActorsPronoun(they, mode);
-      } else if (pool.Count == 0 && cou > 0) {
+      } else if (rest.Count == 0 && cou > 0) {
         ret = they[0].Pronoun(mode);
-      } else if (pool.Count == 1 && cou > 2 && mode == ' ') {
-        ret = "except for " + ActorName(pool[0], oplong, opshrt, mode) + ", " + ActorsPronoun(they, mode);
-      } else if (pool.Count > 0) {
+      } else if (rest.Count == 1 && cou > 2 && mode == Nom) {
+        ret = "except for " + ActorName(rest[0], oplong, opshrt, mode) + ", " + ActorsPronoun(they, mode);
+      } else if (rest.Count > 0) {
         lst = lscp;
         they = new List<Role>(lscp);
       }

@@ -28,7 +28,7 @@ namespace Drama
     public static IRelation AsRelation(this object self) { return self as IRelation ?? self.AsRoot() as IRelation; }
     public static IReality AsReality(this object self) { return self as IReality ?? self.AsRoot() as IReality; }
     public static ICondition AsCondition(this object self) { return self as ICondition ?? self.AsRoot() as ICondition; }
-    public static string ToWord(this object self, string op = "word", char mode = ' ') { var w = Global.Lexicon.Word(self.AsMeta(), op) ?? self.ToString(); if (mode == '\'') w = w + "'s"; return w; }
+    public static string ToWord(this object self, string op = "word", char mode = ' ') { var w = Global.Lexicon.Word(self.AsMeta(), op) ?? self.ToString(); if (mode == Grammar.Gen) w = w + "'s"; return w; }
     public static string ToString(this object self, string op, char mode = ' ') { return (op != null && self.AsThing() != null) ? self.AsThing().ToString(op, mode) : self.ToString(); }
     public static string ToUniqueId(this object self) { var s = self.AsElement() as PermanentElement; if (s == null) return toUniqueId(self); return "@" + s.id + "@"; }
     public static string ToUniqueName(this object self) { var s = self.AsRole() as Role; if (s == null) return self.ToString(); return s.unique_name; }

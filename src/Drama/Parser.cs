@@ -183,10 +183,10 @@ internal class Parser {
 				str			   = str.Substring(i+1);
 			}
 			foreach (var key in keywords) {
-				string str2 = key.SurroundWith(" ");
-				i						= str.IndexOf(str2);
+				string spaced = key.SurroundWith(" ");
+				i						= str.IndexOf(spaced);
 				if (i<0) continue;
-				ParseCommand(key, str.Substring(0,i).Trim(), str.Substring(i+str2.Length).Trim());
+				ParseCommand(key, str.Substring(0,i).Trim(), str.Substring(i+spaced.Length).Trim());
 				break;
 			}
 		}
@@ -295,8 +295,7 @@ internal class Parser {
 			}
 		foreach (var pha in phrases)
 			foreach (var trm in pha.terms) {
-				var term	= new List<string>(CompileChain(trm.term));
-				trm.terms = term.Select(ww=>ParseWord(ww)).ToList();
+				trm.terms = CompileChain(trm.term).Select(ww=>ParseWord(ww)).ToList();
 			}
 		foreach (var pha in phrases)
 			foreach (var nam in pha.names) {
@@ -324,8 +323,7 @@ internal class Parser {
 			if (wd.kind) { if (TypeElement.Types.ContainsKey(wd.text)) wd.kobj = TypeElement.Types[wd.text]; kind.Add(wd); }
 			if (wd.inst)  inst.Add(wd);
 			if (wd.plain) {
-				object ome = lex.Meta(wd.text);
-				if (ome==null) {
+				if (lex.Meta(wd.text)==null) {
 					if (wd.kind || wd.inst) lex.Assign(wd.text, wd);
 				}
 			}
@@ -339,15 +337,15 @@ internal class Parser {
 				if (w.kinds.All(k => k.kobj!=null)) {
 					cont = true;
 					var rl = w.kinds.Select(k => k.kobj.type).ToListing(",",",");
-					var tbt = rl.Length>0 ? Adventure.Mythos.NewType(w.text, rl, false) : Adventure.Mythos.NewType(w.text, null, false);
-					w.kobj = tbt;
-					if (w.kabs) tbt.Abstract();
-					if (w.kdef) tbt.Defining();
-					if (w.kexp) tbt.SetDetailBool("explicit",true,' ',false);
+					var newtype = rl.Length>0 ? Adventure.Mythos.NewType(w.text, rl, false) : Adventure.Mythos.NewType(w.text, null, false);
+					w.kobj = newtype;
+					if (w.kabs) newtype.Abstract();
+					if (w.kdef) newtype.Defining();
+					if (w.kexp) newtype.SetDetailBool("explicit",true,' ',false);
 					foreach (var pha in phrases.Where(o => o.keyword=="is" && o.terms.Count==1
 						 && o.terms[0].terms.Count==2 && o.terms[0].terms[0] == w)) {
 						var det = pha.terms[0].terms[1];
-						foreach (var nam in pha.names) tbt.AddDetail(det.text, UnparseLiteral(nam.text).Replace(", ", ",").Replace("#","@"),' ');
+						foreach (var nam in pha.names) newtype.AddDetail(det.text, UnparseLiteral(nam.text).Replace(", ", ",").Replace("#","@"),' ');
 					}
 				}
 			}

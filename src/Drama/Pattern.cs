@@ -71,8 +71,8 @@ internal class PermanentElement : Element {
   public string         root_id { get { return elem_root_id; } }
   public void InheritDetails(PermanentElement pst) {
     if (pst.details!=null) { foreach (var kv in pst.details) {
-      	  if (kv.Value[0]=='+') ElementExtensions.AddDetail(this, kv.Key, kv.Value.Substring(1), ' ');
-      else if (kv.Value[0]!='*') ElementExtensions.UnionDetail(this, kv.Key, kv.Value.Substring(1), ' ');
+      	  if (kv.Value[0]=='+') this.AddDetail(kv.Key, kv.Value.Substring(1), ' ');
+      else if (kv.Value[0]!='*') this.UnionDetail(kv.Key, kv.Value.Substring(1), ' ');
     } }
   }
   public bool Same(PermanentElement oth) { return elem_root_id==oth.elem_root_id; }

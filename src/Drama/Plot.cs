@@ -188,7 +188,7 @@ namespace Drama
         /// </summary>
         public virtual List<object> AllObjects(Predicate<object> filter = null)
         {
-            HashSet<object> o = new HashSet<object>(Engine.Unity.TE<Role, object>(features));
+            HashSet<object> o = new HashSet<object>(Engine.ListExtensions.ToEnumerable<Role, object>(features));
             if (filter != null) o.RemoveWhere(delegate (object o2) { return !filter(o2); });
             return new List<object>(o);
         }

@@ -192,12 +192,12 @@ namespace Drama
                     char type = Mode(ref field, new char[] { '%', '#', '$', '>', '@' });
                     bool def = (cs == '/');
 
-                    int mode = field.IndexOf('.');
+                    int dot = field.IndexOf('.');
                     string detail = null;
-                    if (mode >= 0)
+                    if (dot >= 0)
                     {
-                        detail = field.Substring(mode + 1);
-                        field = field.Substring(0, mode);
+                        detail = field.Substring(dot + 1);
+                        field = field.Substring(0, dot);
                     }
 
                     if (type == '@')  // Field is a word replace by game reference.
@@ -216,16 +216,16 @@ namespace Drama
 
                     else if (col != null)
                     {
-                        int percent = -1;
+                        int space = -1;
                         int count = 1;
 
                         if (type == '%' || type == '#')
                         {
-                            percent = field.IndexOf(' ');
-                            if (percent >= 0)
+                            space = field.IndexOf(' ');
+                            if (space >= 0)
                             {
-                                count = Convert.ToInt32(field.Substring(0, percent));
-                                field = field.Substring(percent + 1);
+                                count = Convert.ToInt32(field.Substring(0, space));
+                                field = field.Substring(space + 1);
                             }
                         }
 
@@ -242,7 +242,7 @@ namespace Drama
 
                         else if (type == '%' || type == '#')
                         {
-                            if (percent >= 0)
+                            if (space >= 0)
                             {
                                 if (type == '%') act = Rand.RndFloat(act, 0.01f * count);
                                 else act = Rand.RndCount(act, count);
@@ -319,14 +319,13 @@ namespace Drama
 
         public bool IsAbout(Predicate<object> ver)
         {
-            List<Role> s = Collect(null, true);
-            return s.Any(o => ver(o));
+            return Collect(null, true).Any(o => ver(o));
         }
 
         public IEnumerable<object> About(string flags = null)
         {
             List<Role> es = flags == null ? Collect(null, true) : Collect(flags, true);
-            return es.TE<Role, object>();
+            return es.ToEnumerable<Role, object>();
         }
 
         public bool valid { get { return fields.Count > 0; } }
@@ -565,8 +564,7 @@ namespace Drama
                     input = endp < input.Length ? input.Substring(endp + 1) : string.Empty;
 
                     if (map == null && tst) return null;
-                    string s = map(field);
-                    o += s;
+                    o += map(field);
                 }
             }
 

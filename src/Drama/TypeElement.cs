@@ -78,9 +78,9 @@ namespace Drama
         public static Element NewInstance<obj>(List<obj> cand, Element parms = null) where obj : TypeElement
         {
             var uses = new List<obj>();
-            foreach (var o2 in cand)
-                if (!o2.DetailBool("abstract"))
-                    uses.Add(o2);
+            foreach (var t in cand)
+                if (!t.DetailBool("abstract"))
+                    uses.Add(t);
             var pro = Rand.RndSafe(uses);
             if (pro != null)
                 return pro.NewInstance(parms);
@@ -162,17 +162,17 @@ namespace Drama
         {
             if (kind.kinds != null)
             {
-                var kkk = new List<string>(this.kinds);
+                var ks = new List<string>(this.kinds);
                 foreach (var k in kind.kinds)
-                    if (!kkk.Contains(k))
+                    if (!ks.Contains(k))
                     {
                         var k2t = KindToType(k);
                         if (k2t != null)
                             this.InheritDetails(k2t);
                         if (flag != '*')
-                            kkk.Add(k);
+                            ks.Add(k);
                     }
-                this.SetDetailList("kinds", kkk);
+                this.SetDetailList("kinds", ks);
             }
             return this;
         }
@@ -218,8 +218,7 @@ namespace Drama
 
         public bool IsAnyDetail(string det, string vals)
         {
-            var lst1 = new StringList(vals, ',').list;
-            foreach (var kk in lst1)
+            foreach (var kk in new StringList(vals, ',').list)
                 if (this.IsDetail(det, kk))
                     return true;
             return false;
@@ -354,23 +353,23 @@ namespace Drama
         {
             if (src == null)
                 return null;
-            var uncompound = new List<obj>();
+            var filtered = new List<obj>();
             foreach (var t in src)
                 if (t.DetailBool("abstract") == abs)
-                    uncompound.Add(t);
-            return uncompound;
+                    filtered.Add(t);
+            return filtered;
         }
 
         // return filter of types where compound meets criteria
-        public static List<obj> CompoundFilter<obj>(List<obj> src, bool abs = false) where obj : TypeElement
+        public static List<obj> CompoundFilter<obj>(List<obj> src, bool compound = false) where obj : TypeElement
         {
             if (src == null)
                 return null;
-            var uncompound = new List<obj>();
+            var filtered = new List<obj>();
             foreach (var t in src)
-                if (t.type.Contains('&') == abs)
-                    uncompound.Add(t);
-            return uncompound;
+                if (t.type.Contains('&') == compound)
+                    filtered.Add(t);
+            return filtered;
         }
 
         // -- detailer

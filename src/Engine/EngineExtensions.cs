@@ -5,19 +5,9 @@ using System.Linq;
 
 namespace Engine
 {
-    static class Unity
-    {
-        public static IEnumerable<O> TE<T, O>(this IEnumerable<T> cc) where O : class
-        {
-            var dd = new List<O>();
-            foreach (var c in cc)
-                dd.Add(c as O);
-            return dd;
-        }
-    }
     static class ListExtensions
     {
-        public static IEnumerable<O> ToEnumerable<T, O>(IEnumerable<T> cc) where O : class
+        public static IEnumerable<O> ToEnumerable<T, O>(this IEnumerable<T> cc) where O : class
         {
             var dd = new List<O>();
             foreach (var c in cc)
