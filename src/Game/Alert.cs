@@ -47,7 +47,7 @@ namespace Game
             };
         }
 
-        List<Command> CreateTopic2(Actor a, string dsc)
+        List<Command> CreateRelatedTopic(Actor a, string dsc)
         {
             return new List<Command>()
             {
@@ -125,7 +125,7 @@ namespace Game
                     {
                         working.Remove(a);
                         string rendered = par.Render(grammar);
-                        cmds.AddRange(focus == a ? CreateTopic(a, rendered) : CreateTopic2(a, rendered));
+                        cmds.AddRange(focus == a ? CreateTopic(a, rendered) : CreateRelatedTopic(a, rendered));
                     }
                 }
             }
